@@ -1,0 +1,8 @@
+namespace PelsaTec.ChineseChess.Library
+{
+    public enum ChessColor
+    {
+        Red,
+        Black
+    }
+}
