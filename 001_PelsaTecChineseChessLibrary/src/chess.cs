@@ -7,6 +7,84 @@ using Properties = PelsaTec.ChineseChess.Res.Properties;
 
 namespace PelsaTec.ChineseChess.Library
 {
+    /// <summary>
+    /// 棋子基类
+    /// </summary>
+    public abstract class Chess
+    {
+        #region 属性
+
+        protected ChessColor _color;
+        protected ChessPoint _currentPoint;
+        protected ChessBoard _chessboard;
+
+        public ChessColor Color
+        {
+            get { return _color; }
+        }
+
+        public ChessPoint CurrentPoint
+        {
+            get { return _currentPoint; }
+        }
+
+        public abstract Image ChessImage { get; }
+
+        #endregion
+
+        public Chess(ChessColor color, ChessPoint p, ChessBoard board)
+        {
+            _color = color;
+            _currentPoint = p;
+            _chessboard = board;
+        }
+
+        #region 走棋
+
+        /// <summary>
+        /// 是否符合本棋子的走法
+        /// </summary>
+        protected abstract bool CanMoveTo(ChessPoint p);
+
+        /// <summary>
+        /// 同一行或同一列上两点之间(不含两端)的棋子数
+        /// </summary>
+        protected int GetChessCount(ChessPoint from, ChessPoint to)
+        {
+            int count = 0;
+            if (from.X == to.X)
+            {
+                for (int y = Math.Min(from.Y, to.Y) + 1; y < Math.Max(from.Y, to.Y); y++)
+                    if (_chessboard[from.X, y] != null) count++;
+            }
+            else if (from.Y == to.Y)
+            {
+                for (int x = Math.Min(from.X, to.X) + 1; x < Math.Max(from.X, to.X); x++)
+                    if (_chessboard[x, from.Y] != null) count++;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// 走到目标位置,不合法时位置不变;吃掉对方的将帅时抛出GameLoseException
+        /// </summary>
+        public void MoveTo(ChessPoint p)
+        {
+            Chess target = _chessboard[p];
+            if (target != null && target.Color == _color) return;
+            if (!CanMoveTo(p)) return;
+
+            _chessboard[_currentPoint] = null;
+            _chessboard[p] = this;
+            _currentPoint = p;
+
+            if (target is King)
+                throw new GameLoseException("您吃掉了对方的将帅,您胜利了!");
+        }
+
+        #endregion
+    }
+
     public class Pawns : Chess
     {
           /// <summary>

@@ -1,4 +1,4 @@
-namespace www.ixmedex.com.ChineseChess.Res.Properties {
+namespace PelsaTec.ChineseChess.Res.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
