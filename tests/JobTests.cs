@@ -233,10 +233,12 @@ namespace PelsaTec.ChineseChess.Tests
         [Fact]
         public void Job8_Resign_TellsThePeerItWonAndResets()
         {
+            Click(0, 6);
             _f.OnForm(() => _game.Lost());
             Assert.Equal("YOU_VICTORY:", _f.Receive());
             Assert.False(_game.IsPlaying);
             AssertAtStart();
+            Assert.Null(Board.CurrentChess);
         }
 
         [Fact]

@@ -710,6 +710,7 @@ namespace PelsaTec.ChineseChess.Library
            // A new array drops every piece of the previous game. Black fills rows 0 to 3 and red
            // fills rows 6 to 9, so red is drawn at the bottom.
            _chesses = new Chess[9, 10];
+           _currentChess = null;
 
            // black
            _chesses[0, 0] = new Rooks(ChessColor.Black, new ChessPoint(0, 0), this);
