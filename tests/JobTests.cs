@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -27,7 +28,7 @@ namespace PelsaTec.ChineseChess.Tests
     }
 
     /// <summary>
-    /// 主窗口在自己的线程上运行;测试本身是另一台主机上的对手(127.0.0.2)
+    /// 主窗口在自己的线程上运行,游戏这台主机是127.0.0.1;测试本身是另一台主机上的对手(127.0.0.2)
     /// </summary>
     public class GameFixture : IDisposable
     {
@@ -39,7 +40,6 @@ namespace PelsaTec.ChineseChess.Tests
 
         public GameFixture()
         {
-            Peer.Start();
             Thread thread = new Thread(new ThreadStart(RunForm));
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
@@ -65,6 +65,33 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         /// <summary>
+        /// 像用户一样点击主窗口上的一个控件
+        /// </summary>
+        public void ClickOn(string name, EventArgs e)
+        {
+            Control control = Field<Control>(name);
+            string method = e is MouseEventArgs ? "OnMouseClick" : "OnClick";
+            OnForm(() => typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e }));
+        }
+
+        [DllImport("libc")]
+        private static extern int setsockopt(IntPtr socket, int level, int name, ref int value, int length);
+
+        /// <summary>
+        /// 游戏开始监听后,对手才在同一端口监听;两边都设SO_REUSEPORT,像两台主机一样各占一个地址
+        /// </summary>
+        public void StartPeer()
+        {
+            TcpListener game = (TcpListener)typeof(Game).GetField("_Listener", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game.CurrentGame);
+            foreach (Socket socket in new Socket[] { game.Server, Peer.Server })
+            {
+                int on = 1;
+                Assert.Equal(0, setsockopt(socket.Handle, 1, 15, ref on, sizeof(int)));
+            }
+            Peer.Start();
+        }
+
+        /// <summary>
         /// 收下游戏发来的一条命令
         /// </summary>
         public string Receive()
@@ -86,7 +113,7 @@ namespace PelsaTec.ChineseChess.Tests
         {
             using (TcpClient client = new TcpClient(new IPEndPoint(PeerAddress, 0)))
             {
-                client.Connect(Dns.GetHostAddresses(Dns.GetHostName())[0], PORT);
+                client.Connect(IPAddress.Loopback, PORT);
                 byte[] data = Encoding.Default.GetBytes(cmd);
                 client.GetStream().Write(data, 0, data.Length);
             }
@@ -159,9 +186,12 @@ namespace PelsaTec.ChineseChess.Tests
         public void Job2_Begin_ListensAndSwitchesTheButtons()
         {
             PictureBox begin = _f.Field<PictureBox>("_pbBegin");
-            _f.OnForm(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(begin, new object[] { EventArgs.Empty }));
+            _f.ClickOn("_pbBegin", EventArgs.Empty);
+            _f.StartPeer();
 
+            // 还没有对手时悔棋:什么也不发
+            _f.ClickOn("_pbRegret", EventArgs.Empty);
+            Assert.False(_f.Peer.Pending());
             _f.Send("");
             Assert.False(begin.Enabled);
             Assert.True(_f.Field<PictureBox>("_pbRegret").Enabled);
@@ -196,6 +226,10 @@ namespace PelsaTec.ChineseChess.Tests
         [Fact]
         public void Job5_Move_SendsTheMoveAndWaitsForTheAnswer()
         {
+            // 点在右下角车的左上部分(棋子画在48像素的格子里)
+            _f.ClickOn("_pbBoard", new MouseEventArgs(MouseButtons.Left, 1, 396, 444, 0));
+            Assert.Same(Board[8, 9], Board.CurrentChess);
+
             Click(0, 9);
             Click(0, 4);
             Assert.False(_f.Peer.Pending());

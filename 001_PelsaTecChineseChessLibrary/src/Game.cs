@@ -110,7 +110,7 @@ namespace PelsaTec.ChineseChess.Library
         
         private void StartListener()
         {
-            string ip = Dns.GetHostAddresses(Dns.GetHostName())[0].ToString();
+            string ip = IPAddress.Any.ToString();
             DoStartListening(ip, LISTING_PORT);
         }
 
@@ -163,11 +163,11 @@ namespace PelsaTec.ChineseChess.Library
                     byte[] data = new byte[socket.ReceiveBufferSize];
                     int length = socket.Receive(data);
 
-                    if (length <= 0) continue;
+                    if (length <= 0) { socket.Close(); continue; }
                     string cmd = System.Text.Encoding.Default.GetString(data).Replace("\0", "");
 
-                    ProcessCommand(socket, cmd.Trim());
-                    socket.Close();
+                    try { ProcessCommand(socket, cmd.Trim()); }
+                    finally { socket.Close(); }
                 }
                 catch (Exception ex)
                 {
@@ -297,6 +297,7 @@ namespace PelsaTec.ChineseChess.Library
 
                 if (tcp.Connected)
                     SendCommand(tcp.Client, cmd);
+                tcp.Close();
             }
             catch
             {
@@ -315,10 +316,10 @@ namespace PelsaTec.ChineseChess.Library
 
         public void ConnectPlayer(ConnectionCallBack callBack, string ip, string player)
         {
+            TcpClient tcp = new TcpClient();
             try
             {
                 _callBack = callBack;
-                TcpClient tcp = new TcpClient();
                 tcp.Connect(IPAddress.Parse(ip), LISTING_PORT);
                 if (tcp.Connected)
                 {
@@ -336,6 +337,7 @@ namespace PelsaTec.ChineseChess.Library
             }
             catch (Exception ex)
             {
+                tcp.Close();
                 Msg.Warning(ex.Message);
             }
         }
@@ -384,7 +386,8 @@ namespace PelsaTec.ChineseChess.Library
 
         public void Regret()
         {
-            SendCommand(_PlayerBlack.IpAddress, "REGRET:");
+            if (_PlayerBlack != null)
+                SendCommand(_PlayerBlack.IpAddress, "REGRET:");
         }
         #endregion
     }

@@ -422,10 +422,11 @@ namespace PelsaTec.ChineseChess.Library
             graph = Graphics.FromImage(bt);
             font = new Font("Arial", 12, FontStyle.Bold);
             graph.DrawString(this.GetTimerStr(time), font,
-                new SolidBrush(Color.Red), 12, 6);
+                Brushes.Red, 12, 6);
              graph.DrawString(this.GetTimerStr(moment), font,
-                new SolidBrush(Color.Red), 12, 30);
+                Brushes.Red, 12, 30);
             graph.Dispose();
+            font.Dispose();
 
             // The clock block is pasted at (43, 82) in the history panel, at the bitmap's own
             // size.
@@ -435,6 +436,7 @@ namespace PelsaTec.ChineseChess.Library
            graph = Graphics.FromImage(pb.Image);
            graph.DrawImage(bt, rect);
            graph.Dispose();
+           bt.Dispose();
             pb.Invalidate();
         }
 
@@ -565,9 +567,9 @@ namespace PelsaTec.ChineseChess.Library
             int x = p.X - _ofX;
             int y = p.Y - _ofY;
 
-            // Integer division truncates toward zero, so a click up to 48 pixels left of or above
+            // Integer division truncates toward zero, so a click up to 47 pixels left of or above
             // the margin still maps to column or row 0. The result is not range-checked here.
-            return new ChessPoint(x / 49, y / 49);
+            return new ChessPoint(x / _cellWidth, y / _cellWidth);
         }
 
         public static ChessPoint Reverse(ChessPoint point)
@@ -808,7 +810,8 @@ namespace PelsaTec.ChineseChess.Library
                     if (_chesses[x, y] != null)
                     {
                         Point p = CoordinateHelper.CalculatePyshicalPoint(new ChessPoint(x, y));
-                        graph.DrawImage(_chesses[x, y].ChessImage, p.X, p.Y,43,43);
+                        using (Image image = _chesses[x, y].ChessImage)
+                            graph.DrawImage(image, p.X, p.Y,43,43);
                         if (_chesses[x, y] == _currentChess)
                         {
                             Bitmap focus = Properties.Resources.focus.Clone()  as Bitmap;
@@ -816,6 +819,7 @@ namespace PelsaTec.ChineseChess.Library
                             // stays visible.
                             focus.MakeTransparent(Color.FromArgb(255, 255, 255));
                             graph.DrawImage(focus, p.X, p.Y,43,43);
+                            focus.Dispose();
                         }
                     }
                 }
@@ -900,10 +904,10 @@ namespace PelsaTec.ChineseChess.Library
                 //如果移动后位置没有改变，则不是合法移动
                 if (!CurrentChess.CurrentPoint.Equals(point)) return;
 
-                // Sent only after the move was accepted locally. Moving is then blocked until
-                // MoveChessByRemote re-enables it.
-                CurrentGame.SendPointToRemote(beforePoint, point);
+                // Sent only after the move was accepted locally. Moving is blocked before sending, so
+                // an early reply's MoveChessByRemote re-enables it and is not undone here.
                 _EnableMove = false;
+                CurrentGame.SendPointToRemote(beforePoint, point);
                 _currentGame.ShowHistory(CurrentChess);
                 this.CurrentChess = null;
                 DrawChessBoard();               
