@@ -388,7 +388,8 @@ namespace PelsaTec.ChineseChess.Library
 
             using (Graphics g = Graphics.FromImage(copyOfImage))
             {
-                g.DrawImage(chess.ChessImage, 36, 20);                
+                using (Image image = chess.ChessImage)
+                    g.DrawImage(image, 36, 20);
             }
                       
            return copyOfImage;            
