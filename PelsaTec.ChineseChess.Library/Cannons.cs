@@ -5,8 +5,8 @@ namespace PelsaTec.ChineseChess.Library
 {
     public class Cannons : Chess
     {
-        public Cannons(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public Cannons(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
         }
 

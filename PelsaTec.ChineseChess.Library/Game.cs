@@ -12,7 +12,7 @@ namespace PelsaTec.ChineseChess.Library
     {
         #region 属性
 
-        private int LISTING_PORT = 26978;
+        private int LISTENING_PORT = 26978;
         private TcpListener _Listener = null;
         private Thread _ListenerThread = null;
         private bool _ListenerRunning = false;
@@ -111,7 +111,7 @@ namespace PelsaTec.ChineseChess.Library
         private void StartListener()
         {
             string ip = IPAddress.Any.ToString();
-            DoStartListening(ip, LISTING_PORT);
+            DoStartListening(ip, LISTENING_PORT);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace PelsaTec.ChineseChess.Library
             try
             {
                 TcpClient tcp = new TcpClient();
-                tcp.Connect(IPAddress.Parse(ip), LISTING_PORT);
+                tcp.Connect(IPAddress.Parse(ip), LISTENING_PORT);
 
                 if (tcp.Connected)
                     SendCommand(tcp.Client, cmd);
@@ -320,7 +320,7 @@ namespace PelsaTec.ChineseChess.Library
             try
             {
                 _callBack = callBack;
-                tcp.Connect(IPAddress.Parse(ip), LISTING_PORT);
+                tcp.Connect(IPAddress.Parse(ip), LISTENING_PORT);
                 if (tcp.Connected)
                 {
                     SendCommand(tcp.Client, "JOIN:" + player);

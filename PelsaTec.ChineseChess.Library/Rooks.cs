@@ -5,8 +5,8 @@ namespace PelsaTec.ChineseChess.Library
 {
     public class Rooks : Chess
     {
-        public Rooks(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public Rooks(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
         }
 

@@ -90,15 +90,15 @@ namespace PelsaTec.ChineseChess.Library
           /// <summary>
         /// 是否过河
         /// </summary>
-        private bool _isRiverd = false;
+        private bool _isRiverCrossed = false;
 
         /// <summary>
         /// 上下走步，上为-1， 下为1
         /// </summary>
         private int _step =0;
 
-        public Pawns(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public Pawns(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
             // Pieces set up below the river (Y above 4) advance toward row 0, so their step is -1,
             // and pieces set up at the top advance with +1. With Reset, red pawns on row 6 get -1
@@ -136,17 +136,17 @@ namespace PelsaTec.ChineseChess.Library
             if (Math.Abs(_currentPoint.X - p.X) + Math.Abs(_currentPoint.Y - p.Y) != 1) return false;
 
             //未过河范围生成的规则
-            if (!_isRiverd)
+            if (!_isRiverCrossed)
             {
                 //判断横向走步是否开始过河
-                if (_currentPoint.Y == 4 && p.Y == 5) _isRiverd = true;
+                if (_currentPoint.Y == 4 && p.Y == 5) _isRiverCrossed = true;
                 // Both crossings are checked because the forward direction depends on the side.
                 // The flag is set while the step is being checked and is never cleared afterwards.
-                if (_currentPoint.Y == 5 && p.Y == 4) _isRiverd = true;                
+                if (_currentPoint.Y == 5 && p.Y == 4) _isRiverCrossed = true;                
             }
 
             //未过河时只能向前走,若有横向走动，则为非法
-            if (!_isRiverd)
+            if (!_isRiverCrossed)
             {
                 // Before the river only a one-row forward step passes. A sideways step has a row
                 // change of 0 and fails here.
@@ -159,8 +159,8 @@ namespace PelsaTec.ChineseChess.Library
 
     public class Mandarins : Chess
     {
-        public Mandarins(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public Mandarins(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
         }
 
@@ -178,17 +178,17 @@ namespace PelsaTec.ChineseChess.Library
         }
 
 
-        protected override bool CanMoveTo(ChessPoint tragPoint)
+        protected override bool CanMoveTo(ChessPoint targetPoint)
         {
             // Accepts either palace (columns 3 to 5, in rows 0 to 2 or 7 to 9) without regard to
             // the piece's color.
-            if (!((tragPoint.X >= 3 && tragPoint.X <= 5) && (tragPoint.Y <= 2 || tragPoint.Y >= 7)))
+            if (!((targetPoint.X >= 3 && targetPoint.X <= 5) && (targetPoint.Y <= 2 || targetPoint.Y >= 7)))
             {
                 return false;
             }
 
             // Exactly one diagonal step is allowed.
-            if ((Math.Abs(tragPoint.X - _currentPoint.X) != 1) || (Math.Abs(tragPoint.Y - _currentPoint.Y) != 1))
+            if ((Math.Abs(targetPoint.X - _currentPoint.X) != 1) || (Math.Abs(targetPoint.Y - _currentPoint.Y) != 1))
             {
                 return false;
             }
@@ -199,8 +199,8 @@ namespace PelsaTec.ChineseChess.Library
 
     public class Knights : Chess
     {
-        public Knights(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public Knights(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
         }
 
@@ -445,9 +445,9 @@ namespace PelsaTec.ChineseChess.Library
         {
             // Only the minute and second fields are shown, so the display rolls over every hour.
             // For example, 3725 seconds after NullDate is 01:02:05 and shows "02    05".
-            string str2 = GetPad(time.Minute.ToString());
-            string str3 = GetPad(time.Second.ToString());
-            return string.Format("{0}    {1}", str2, str3);
+            string minutes = GetPad(time.Minute.ToString());
+            string seconds = GetPad(time.Second.ToString());
+            return string.Format("{0}    {1}", minutes, seconds);
         }
 
         private string GetPad(string s)
@@ -506,8 +506,8 @@ namespace PelsaTec.ChineseChess.Library
 
     public class King : Chess
     {
-        public King(ChessColor color, ChessPoint tragPoint, ChessBoard board)
-            : base(color, tragPoint, board)
+        public King(ChessColor color, ChessPoint point, ChessBoard board)
+            : base(color, point, board)
         {
         }
 
@@ -522,15 +522,15 @@ namespace PelsaTec.ChineseChess.Library
             }
         }
 
-        protected override bool CanMoveTo(ChessPoint tragPoint)
+        protected override bool CanMoveTo(ChessPoint targetPoint)
         {
             // Same palace bounds as Mandarins, but with one orthogonal step.
-            if (!(tragPoint.X >= 3 && tragPoint.X <= 5 && (tragPoint.Y <= 2 || tragPoint.Y >= 7)))
+            if (!(targetPoint.X >= 3 && targetPoint.X <= 5 && (targetPoint.Y <= 2 || targetPoint.Y >= 7)))
             {
                 return false;
             }
 
-            if ((Math.Abs(tragPoint.X - _currentPoint.X) + Math.Abs(tragPoint.Y - _currentPoint.Y)) != 1)
+            if ((Math.Abs(targetPoint.X - _currentPoint.X) + Math.Abs(targetPoint.Y - _currentPoint.Y)) != 1)
             {
                 return false;
             }
@@ -552,7 +552,7 @@ namespace PelsaTec.ChineseChess.Library
 
 
 
-        public static Point CalculatePyshicalPoint(ChessPoint p)
+        public static Point CalculatePhysicalPoint(ChessPoint p)
         {
             // Each grid step is 48 pixels, plus a 10-pixel margin, so (2, 3) maps to (106, 154).
             return new Point(_cellWidth * p.X + 31 - 21, _cellWidth * p.Y + 31 - 21);
@@ -562,11 +562,11 @@ namespace PelsaTec.ChineseChess.Library
         public static ChessPoint TranslatePointToChessPoint(Point p)
         {
            
-            int _ofX = 10; // x偏差
-            int _ofY = 10;  // y偏差
+            int offsetX = 10; // x偏差
+            int offsetY = 10;  // y偏差
 
-            int x = p.X - _ofX;
-            int y = p.Y - _ofY;
+            int x = p.X - offsetX;
+            int y = p.Y - offsetY;
 
             // Integer division truncates toward zero, so a click up to 47 pixels left of or above
             // the margin still maps to column or row 0. The result is not range-checked here.
@@ -586,23 +586,23 @@ namespace PelsaTec.ChineseChess.Library
 
     public class ImageHelper
     {
-        public static Image GetImageByAverageIndex(Image orignal, int count, int index)
+        public static Image GetImageByAverageIndex(Image original, int count, int index)
         {
             // The strip is split into count equal-width frames, and index is 1-based. A 700-pixel
             // strip with count 14 gives 50-pixel frames, and index 7 starts at x = 300.
-            int width = orignal.Width / count;
+            int width = original.Width / count;
          
-            return CutImage(orignal, width * (index - 1), width, orignal.Height);
+            return CutImage(original, width * (index - 1), width, original.Height);
          
         }
 
-        private static Image CutImage(Image orignal, int start, int width, int height)
+        private static Image CutImage(Image original, int start, int width, int height)
         {
             Bitmap bm = new Bitmap(width, height);
             Graphics graph = Graphics.FromImage(bm);
             Rectangle srcRect = new Rectangle(start, 0, width, height);
             Rectangle destRect = new Rectangle(0, 0, width, height);
-            graph.DrawImage(orignal, destRect, srcRect, GraphicsUnit.Pixel);         
+            graph.DrawImage(original, destRect, srcRect, GraphicsUnit.Pixel);         
             // Magenta is the key color of the strip and becomes transparent.
             bm.MakeTransparent(Color.FromArgb(255, 0, 255));
             graph.Dispose();
@@ -810,7 +810,7 @@ namespace PelsaTec.ChineseChess.Library
                 {
                     if (_chesses[x, y] != null)
                     {
-                        Point p = CoordinateHelper.CalculatePyshicalPoint(new ChessPoint(x, y));
+                        Point p = CoordinateHelper.CalculatePhysicalPoint(new ChessPoint(x, y));
                         using (Image image = _chesses[x, y].ChessImage)
                             graph.DrawImage(image, p.X, p.Y,43,43);
                         if (_chesses[x, y] == _currentChess)
