@@ -164,7 +164,7 @@ namespace PelsaTec.ChineseChess.Library
                     int length = socket.Receive(data);
 
                     if (length <= 0) { socket.Close(); continue; }
-                    string cmd = System.Text.Encoding.Default.GetString(data).Replace("\0", "");
+                    string cmd = Encoding.Default.GetString(data).Replace("\0", "");
 
                     try { ProcessCommand(socket, cmd.Trim()); }
                     finally { socket.Close(); }
@@ -184,7 +184,7 @@ namespace PelsaTec.ChineseChess.Library
             }
         }
 
-        private void ProcessCommand(System.Net.Sockets.Socket socket, string cmd)
+        private void ProcessCommand(Socket socket, string cmd)
         {
             string RemoteIp = socket.RemoteEndPoint.ToString();
             RemoteIp = RemoteIp.Substring(0, RemoteIp.IndexOf(":"));
@@ -311,7 +311,7 @@ namespace PelsaTec.ChineseChess.Library
         public void SendCommand(Socket socket, string cmd)
         {
             if (socket.Connected)
-                socket.Send(System.Text.Encoding.Default.GetBytes(cmd));
+                socket.Send(Encoding.Default.GetBytes(cmd));
         }
 
         public void ConnectPlayer(ConnectionCallBack callBack, string ip, string player)
@@ -329,7 +329,7 @@ namespace PelsaTec.ChineseChess.Library
                     int length = tcp.Client.Receive(data);
                     if (length > 0)
                     {
-                        string cmd = System.Text.Encoding.Default.GetString(data).Replace("\0", "");
+                        string cmd = Encoding.Default.GetString(data).Replace("\0", "");
                         ProcessCommand(tcp.Client, cmd.Trim());
                     }
                     tcp.Close();

@@ -111,7 +111,7 @@ namespace PelsaTec.ChineseChess.Library
 
 
 
-        public override System.Drawing.Image ChessImage
+        public override Image ChessImage
         {
             get 
             {
@@ -166,7 +166,7 @@ namespace PelsaTec.ChineseChess.Library
 
 
 
-        public override System.Drawing.Image ChessImage
+        public override Image ChessImage
         {
             get 
             {
@@ -206,7 +206,7 @@ namespace PelsaTec.ChineseChess.Library
 
 
 
-        public override System.Drawing.Image ChessImage
+        public override Image ChessImage
         {
             get
             {
@@ -665,8 +665,7 @@ namespace PelsaTec.ChineseChess.Library
         /// <param name="e">异常</param>
         public static void ShowException(Exception e)
         {
-            string s = e.Message;
-            Warning(s);
+            Warning(e.Message);
 
         }
 
