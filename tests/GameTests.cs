@@ -17,7 +17,7 @@ using Timer = System.Windows.Forms.Timer;
 namespace PelsaTec.ChineseChess.Tests
 {
     /// <summary>
-    /// 按方法名的顺序运行:各项工作接着上一项进行
+    /// 按方法名的顺序运行:每一步接着上一步进行
     /// </summary>
     public class ByNameOrderer : ITestCaseOrderer
     {
@@ -137,15 +137,15 @@ namespace PelsaTec.ChineseChess.Tests
     }
 
     /// <summary>
-    /// 游戏的各项工作,经由主窗口和它连起来的Game、ChessBoard、GameControlPanel
+    /// 一局游戏的各步,经由主窗口和它连起来的Game、ChessBoard、GameControlPanel
     /// </summary>
     [TestCaseOrderer("PelsaTec.ChineseChess.Tests.ByNameOrderer", "ChineseChess.Tests")]
-    public class JobTests : IClassFixture<GameFixture>
+    public class GameTests : IClassFixture<GameFixture>
     {
         private GameFixture _f;
         private Game _game = Game.CurrentGame;
 
-        public JobTests(GameFixture fixture)
+        public GameTests(GameFixture fixture)
         {
             _f = fixture;
         }
@@ -174,7 +174,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job1_Start_ShowsTheBoardWithItsPiecesAndBothPanes()
+        public void Step1_Start_ShowsTheBoardWithItsPiecesAndBothPanes()
         {
             Assert.True(_f.Form.Visible);
             AssertAtStart();
@@ -183,7 +183,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job2_Begin_ListensAndSwitchesTheButtons()
+        public void Step2_Begin_ListensAndSwitchesTheButtons()
         {
             PictureBox begin = _f.Field<PictureBox>("_pbBegin");
             _f.ClickOn("_pbBegin", EventArgs.Empty);
@@ -199,7 +199,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job3_Invite_JoinsThePeerAndStartsWithRedToMove()
+        public void Step3_Invite_JoinsThePeerAndStartsWithRedToMove()
         {
             _f.OnForm(() => _f.Field<TextBox>("_txtAddress").Text = "127.0.0.2");
             _f.Form.BeginInvoke(new MethodInvoker(_f.Field<Button>("_btnInvite").PerformClick));
@@ -216,7 +216,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job4_Clocks_RunForTheSideToMove()
+        public void Step4_Clocks_RunForTheSideToMove()
         {
             GameFixture.WaitUntil(() => _f.Field<Timer>("_redTimer").Enabled);
             Assert.False(_f.Field<Timer>("_blackTimer").Enabled);
@@ -224,7 +224,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job5_Move_SendsTheMoveAndWaitsForTheAnswer()
+        public void Step5_Move_SendsTheMoveAndWaitsForTheAnswer()
         {
             // 点在右下角车的左上部分(棋子画在48像素的格子里)
             _f.ClickOn("_pbBoard", new MouseEventArgs(MouseButtons.Left, 1, 396, 444, 0));
@@ -245,7 +245,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job6_ReceiveMove_MirrorsALegalMove()
+        public void Step6_ReceiveMove_MirrorsALegalMove()
         {
             _f.Send("MOVE:0,9,0,4");
             _f.Send("MOVE:1,7,1,4");
@@ -258,14 +258,14 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job7_Regret_AsksThePeer()
+        public void Step7_Regret_AsksThePeer()
         {
             _game.Regret();
             Assert.Equal("REGRET:", _f.Receive());
         }
 
         [Fact]
-        public void Job8_Resign_TellsThePeerItWonAndResets()
+        public void Step8_Resign_TellsThePeerItWonAndResets()
         {
             Click(0, 6);
             _f.OnForm(() => _game.Lost());
@@ -276,7 +276,7 @@ namespace PelsaTec.ChineseChess.Tests
         }
 
         [Fact]
-        public void Job9_BeginFromThePeer_StartsWithBlackToMove()
+        public void Step9_BeginFromThePeer_StartsWithBlackToMove()
         {
             _f.Send("BEGIN:");
             GameFixture.WaitUntil(() => _game.IsPlaying);
